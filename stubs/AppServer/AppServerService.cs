@@ -34,21 +34,19 @@ namespace AppServer
         {
             if (user == null)
             {
-                throw new FaultException("La sesión no ha ingresado");
+                throw new FaultException("No ha iniciado sesión");
             }
         }
 
+        // Callers hold the lock on providers.
         List<object> Provider(string ProviderName)
         {
             Check();
-            lock (providers)
+            if (!providers.ContainsKey(ProviderName))
             {
-                if (!providers.ContainsKey(ProviderName))
-                {
-                    throw new FaultException("No existe el proveedor " + ProviderName);
-                }
-                return providers[ProviderName];
+                throw new FaultException("No existe el proveedor " + ProviderName);
             }
+            return providers[ProviderName];
         }
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
@@ -82,9 +80,9 @@ namespace AppServer
 
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object[] Params, ref object OwnerData)
         {
-            List<object> rows = Provider(ProviderName);
             lock (providers)
             {
+                List<object> rows = Provider(ProviderName);
                 object[] records = (Count == -1 ? rows : rows.Take(Count)).ToArray();
                 RecsOut = records.Length;
                 return records;
@@ -108,19 +106,17 @@ namespace AppServer
 
         public object AS_GetParams(string ProviderName, ref object OwnerData)
         {
-            List<object> rows = Provider(ProviderName);
             lock (providers)
             {
-                return rows.Count;
+                return Provider(ProviderName).Count;
             }
         }
 
         public object AS_RowRequest(string ProviderName, object Row, int RequestType, ref object OwnerData)
         {
-            List<object> rows = Provider(ProviderName);
             lock (providers)
             {
-                return rows[Convert.ToInt32(Row)];
+                return Provider(ProviderName)[Convert.ToInt32(Row)];
             }
         }
 
