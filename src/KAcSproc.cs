@@ -35,8 +35,8 @@ namespace KAcSprocBD
             // works after Set_Appserver has run at least once.
             Set_Appserver(g_valueA, g_valueB);
             // Login is replayed with the input remembered from the last ProgramLogin call; a
-            // result of 1 means the login was refused, and that is reported with the server's
-            // error text.
+            // result of 1 means the login was refused or did not reach the server, and that is
+            // reported with its error text.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
@@ -53,8 +53,8 @@ namespace KAcSprocBD
 
          #region **Variables Privadas**
         /// <summary>
-        /// Replaced by a new channel on every Set_Appserver call; the old channel is not closed
-        /// here.
+        /// Replaced by a new channel on every Set_Appserver call; the old channel is aborted
+        /// there.
         /// </summary>
         KAcSprocBD.ServiceReference.IKAcSprocWCF com;
         /// <summary>
@@ -77,6 +77,10 @@ namespace KAcSprocBD
             // A fresh wrapper is built for each call, so each call opens a new session, which the
             // contract requires.
             ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF> service = new ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF>(valueA, valueB);
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = service.Channel;
         }
 
@@ -92,6 +96,8 @@ namespace KAcSprocBD
        public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
 		{
 
+         // Mono reports a lost connection as a TimeoutException before the operation's timeout.
+         DateTime inicio = DateTime.UtcNow;
          try
          {            
 
@@ -110,11 +116,16 @@ namespace KAcSprocBD
                  InicializaServer();
                  return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value; 
 		  }
-            catch (TimeoutException)
+            catch (TimeoutException E)
             {
+                // Once the operation's timeout has passed the server may have applied the delta
+                // already, so it is not sent again.
+                if (DateTime.UtcNow - inicio >= ((IContextChannel)com).OperationTimeout)
+                {
+                    throw new System.Runtime.InteropServices.COMException(E.GetType().FullName + Message);
+                }
                 InicializaServer();
                 return com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
-            
             }
             catch (Exception ex)
             {
@@ -326,8 +337,8 @@ namespace KAcSprocBD
 
         /// <summary>
         /// Returns the service result; 1 means the login failed. A transport failure or timeout
-        /// returns 0 with the error text instead of throwing, so InicializaServer does not raise an
-        /// exception in that case.
+        /// returns 1 with the error text instead of throwing, so InicializaServer reports it as a
+        /// failed login.
         /// </summary>
         public int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError)
         {
@@ -356,13 +367,13 @@ namespace KAcSprocBD
                 // The output is set to the integer 0, not to an array, in the failure paths.
                 p_data_out = 0;
                 p_txtError = CE.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException TE)
             {                
                 p_data_out = 0;
                 p_txtError = TE.Message;
-                return 0;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -538,12 +549,14 @@ namespace KAcSprocBD
         }
 
         /// <summary>
-        /// Returns the service result and its error text. On a transport failure or timeout it
-        /// reconnects and logs in again, then runs the statement once more.
+        /// Returns the service result and its error text. On a transport failure it reconnects and
+        /// logs in again, then runs the statement once more, but not once its timeout has passed.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT,out string pStError)
         {
 
+            // Mono reports a lost connection as a TimeoutException before the operation's timeout.
+            DateTime inicio = DateTime.UtcNow;
 
             try
             {
@@ -574,8 +587,14 @@ namespace KAcSprocBD
                 return valor;
                 
             }
-            catch (TimeoutException)
+            catch (TimeoutException TE)
             {
+                // Once the operation's timeout has passed the server may have run the statement
+                // already, so it is not run again.
+                if (DateTime.UtcNow - inicio >= ((IContextChannel)com).OperationTimeout)
+                {
+                    throw new System.Runtime.InteropServices.COMException(TE.GetType().FullName + "  " + Message);
+                }
                 InicializaServer();
                 object[] tDataIn = (object[])pDataIN;
                 object[] tDataOut;

@@ -1,8 +1,10 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using AppServer;
 using Xunit;
 
@@ -70,6 +72,22 @@ namespace KAcSprocBD.Tests
             Assert.Equal(DBNull.Value, Save("guardar", "Ana", new object[] { 1, "Luis" }));
             Assert.Equal(0, count);
             Assert.Equal(new object[] { 1, "Luis" }, sproc.AS_RowRequest("guardar", 1, 0, ref ownerData));
+
+            // A timeout is not sent again: the stand-in holds its providers for 3 s, the channel waits
+            // 1 s; then the client logs in again, as the message asks.
+            ((IContextChannel)typeof(KAcSproc).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sproc)).OperationTimeout = TimeSpan.FromSeconds(1);
+            Exception timeout = null;
+            Thread update = new Thread(() => timeout = Record.Exception(() => Save("tarde", "Ana")));
+            lock (typeof(AppServerService).GetField("providers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+            {
+                update.Start();
+                Thread.Sleep(3000);
+            }
+            update.Join();
+            Assert.StartsWith("System.TimeoutException", Assert.IsType<COMException>(timeout).Message);
+            sproc.Set_Appserver("localhost", port.ToString());
+            sproc.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out error);
+            Assert.Equal(1, sproc.AS_GetParams("tarde", ref ownerData));
         }
 
         [Fact]
