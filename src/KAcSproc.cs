@@ -53,8 +53,8 @@ namespace KAcSprocBD
 
          #region **Variables Privadas**
         /// <summary>
-        /// Replaced by a new channel on every Set_Appserver call; the old channel is aborted
-        /// there.
+        /// Replaced by a new channel on every Set_Appserver call; the old channel is not closed
+        /// here.
         /// </summary>
         KAcSprocBD.ServiceReference.IKAcSprocWCF com;
         /// <summary>
@@ -77,10 +77,6 @@ namespace KAcSprocBD
             // A fresh wrapper is built for each call, so each call opens a new session, which the
             // contract requires.
             ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF> service = new ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF>(valueA, valueB);
-            if (com != null)
-            {
-                ((IClientChannel)com).Abort();
-            }
             com = service.Channel;
         }
 
