@@ -13,7 +13,7 @@ namespace KAcSprocBD
         /// <summary>
         /// Must be called first; it sets the channel that every other method uses.
         /// </summary>
-        void Set_Appserver( string valueA, string valueB);
+        void Set_Appserver( string host, string port);
         /// <summary>
         /// Must succeed before the data calls; a result of 1 means the login was refused.
         /// </summary>

@@ -33,7 +33,7 @@ namespace KAcSprocBD
         {
             // The endpoint values saved by the last Set_Appserver call are reused, so this only
             // works after Set_Appserver has run at least once.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // Login is replayed with the input remembered from the last ProgramLogin call; a
             // result of 1 means the login was refused or did not reach the server, and that is
             // reported with its error text.
@@ -64,19 +64,19 @@ namespace KAcSprocBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;        
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
         #endregion
         #region**SET y GET**
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
 
             // A fresh wrapper is built for each call, so each call opens a new session, which the
             // contract requires.
-            ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF> service = new ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF>(valueA, valueB);
+            ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF> service = new ServiceWrapper<KAcSprocBD.ServiceReference.IKAcSprocWCF>(host, port);
             com = service.Channel;
         }
 
