@@ -396,7 +396,7 @@ namespace KAcSprocBD
             {
                 object[] tDataOut;
                 int valor = com.Generic(tDataIn, out tDataOut);
-                pDataOUT = (object)tDataOut;
+                pDataOUT = tDataOut;
                 return valor;
             }
             catch (FaultException FE)
@@ -473,7 +473,7 @@ namespace KAcSprocBD
                 object[] tDataIn = (object[])pArrPrograma;
                 object[] tDataOut;
                 com.BuscarPathProgramaArreglo(tDataIn, pStParams, pStTipUsua, pStCodUsua, out tDataOut);
-                pDataOUT = (object)tDataOut;
+                pDataOUT = tDataOut;
             }
             catch (FaultException FE)
             {
@@ -498,8 +498,7 @@ namespace KAcSprocBD
             try
             {
                 object[] tDataIn = (object[])pDataIN;                
-                int valor= com.GenerarRMT(tDataIn);
-                return valor;
+                return com.GenerarRMT(tDataIn);
             }
             catch (FaultException FE)
             {
@@ -561,7 +560,7 @@ namespace KAcSprocBD
                 int valor = com.EjecutarSQL(tDataIn, out tDataOut, out pStError);
 
 
-                pDataOUT = (object)tDataOut;
+                pDataOUT = tDataOut;
                 return valor;
 
             }
@@ -579,7 +578,7 @@ namespace KAcSprocBD
                 int valor = com.EjecutarSQL(tDataIn, out tDataOut, out pStError);
 
 
-                pDataOUT = (object)tDataOut;
+                pDataOUT = tDataOut;
                 return valor;
                 
             }
@@ -597,7 +596,7 @@ namespace KAcSprocBD
                 int valor = com.EjecutarSQL(tDataIn, out tDataOut, out pStError);
 
 
-                pDataOUT = (object)tDataOut;
+                pDataOUT = tDataOut;
                 return valor;
             }
             catch (Exception ex)
